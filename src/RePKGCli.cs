@@ -4,6 +4,10 @@ using System.Diagnostics;
 using System.Text;
 using System.Windows;
 
+/// <summary>
+/// RePKG 执行结果回调
+/// </summary>
+public delegate void CliCallback(object o);
 
 public class RePKGCli
 {

@@ -5,6 +5,11 @@ using System.Windows.Shell;
 
 namespace RePKG_GUI.Src
 {
+    /// <summary>
+    /// 接收 RePKG.exe 输出流的委托
+    /// </summary>
+    public delegate void DelReadStdOutput(object sender, DataReceivedEventArgs e);
+
     public class RePKGBridge
     {
         /// <summary>
