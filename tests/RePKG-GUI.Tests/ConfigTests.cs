@@ -7,12 +7,17 @@ namespace RePKG_GUI.Tests
     public class ConfigTests
     {
         [Fact]
-        public void GetConfig_WithoutConfigFile_GivesDefaults()
+        public void GetConfig_WithoutOrWithEmptyConfigFile_GivesDefaults()
         {
             File.Delete("./config.json");
-
             Config config = ConfigEdit.Instance.GetConfig();
 
+            File.WriteAllText("./config.json", "");
+            Config empty = ConfigEdit.Instance.GetConfig();
+            File.Delete("./config.json");
+
+            Assert.NotNull(empty);
+            Assert.True(empty.LocalSaver.DirectoryName);
             Assert.True(config.LocalSaver.DirectoryName);
             Assert.False(config.Conversion.OnlyImage);
             Assert.False(config.Conversion.Tex);

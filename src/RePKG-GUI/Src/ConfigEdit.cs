@@ -31,7 +31,7 @@ namespace RePKG_GUI.Src
 
          public Config GetConfig()
         {
-            if (!File.Exists(configPath))
+            if (!File.Exists(configPath) || new FileInfo(configPath).Length == 0)
             {
                 Config poutChunkPath = new Config();
                 poutChunkPath.LocalSaver = new LocalSaver();
