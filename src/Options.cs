@@ -3,7 +3,7 @@
 /// </summary>
 internal class Options
 {
-    public static string outputDataReceived = "-o ";  // -o 输出目录 <string> FALSE
+    public static string output = "-o ";  // -o 输出目录 <string> FALSE
 
     public static string debuginfo = "-d ";  // -d 输出调试信息到stdout (提供的文件).json和.tex-json JSON到stdout
 

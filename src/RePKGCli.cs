@@ -22,7 +22,7 @@ public class RePKGCli
     /// </summary>
     public static void CreateWallpaperProject(string intPath, string outPaht, CliCallback onSuccess, CliCallback onfail)
     {
-        RePKG_GUI.Src.RePKGBridge.CallRePKG(new StringBuilder(extract).Append(Options.copyproject).Append(Options.outputDataReceived).Append(PathHandle(outPaht)).Append(" ").Append(PathHandle(intPath)), delegate (object sender, DataReceivedEventArgs e)
+        RePKG_GUI.Src.RePKGBridge.CallRePKG(new StringBuilder(extract).Append(Options.copyproject).Append(Options.output).Append(PathHandle(outPaht)).Append(" ").Append(PathHandle(intPath)), delegate (object sender, DataReceivedEventArgs e)
         {
             string eData = e.Data;
 
@@ -45,7 +45,7 @@ public class RePKGCli
     /// </summary>
     public static void ExtractPKGOnlyTex(string inPath, string ouPath, bool isName, bool isNoTexConvert, bool isSingledir, bool isRecursive, bool isOverwrite, CliCallback onSuccess, CliCallback onfail)
     {
-        RePKG_GUI.Src.RePKGBridge.CallRePKG(new StringBuilder(extract).Append(ToOptions(isName, isNoTexConvert, isSingledir, isRecursive, isOverwrite)).Append("-e ").Append("tex ").Append(Options.outputDataReceived)
+        RePKG_GUI.Src.RePKGBridge.CallRePKG(new StringBuilder(extract).Append(ToOptions(isName, isNoTexConvert, isSingledir, isRecursive, isOverwrite)).Append("-e ").Append("tex ").Append(Options.output)
                 .Append(PathHandle(ouPath)).Append(" ").Append(PathHandle(inPath)), delegate (object sender, DataReceivedEventArgs e)
                 {
                     string eData = e.Data;
@@ -76,7 +76,7 @@ public class RePKGCli
     /// </summary>
     public static void ExtractPKG(string inPath, string ouPath, bool isName, bool isNoTexConvert, bool isSingledir, bool isRecursive, bool isOverwrite, CliCallback onSuccess, CliCallback onfail)
     {
-        RePKG_GUI.Src.RePKGBridge.CallRePKG(new StringBuilder(extract).Append(ToOptions(isName, isNoTexConvert, isSingledir, isRecursive, isOverwrite)).Append(Options.outputDataReceived)
+        RePKG_GUI.Src.RePKGBridge.CallRePKG(new StringBuilder(extract).Append(ToOptions(isName, isNoTexConvert, isSingledir, isRecursive, isOverwrite)).Append(Options.output)
                 .Append(PathHandle(ouPath)).Append(" ").Append(PathHandle(inPath)), delegate (object sender, DataReceivedEventArgs e)
                 {
                     string eData = e.Data;

@@ -33,11 +33,11 @@ namespace RePKG_GUI.Src
         {
             if (!File.Exists(configPath) || new FileInfo(configPath).Length == 0)
             {
-                Config poutChunkPath = new Config();
-                poutChunkPath.LocalSaver = new LocalSaver();
-                poutChunkPath.LocalSaver.DirectoryName = true;
-                poutChunkPath.Conversion = new Conversion();
-                return poutChunkPath;
+                Config defaultConfig = new Config();
+                defaultConfig.LocalSaver = new LocalSaver();
+                defaultConfig.LocalSaver.DirectoryName = true;
+                defaultConfig.Conversion = new Conversion();
+                return defaultConfig;
             }
 
             var json = File.ReadAllText(configPath);
