@@ -111,8 +111,7 @@ namespace RePKG_GUI.Layout
         {
             e.Effects = DragDropEffects.Link;
 
-            System.Object data = e.Data.GetData(DataFormats.FileDrop);
-            string[] path = (string[])data;
+            string[] path = (string[])e.Data.GetData(DataFormats.FileDrop);
 
             if (path != null && path[0] != null)
             {
@@ -131,8 +130,7 @@ namespace RePKG_GUI.Layout
 
         private void TbInPath_PreviewDrop(object sender, System.Windows.DragEventArgs e)
         {
-            System.Object data = e.Data.GetData(DataFormats.FileDrop);
-            string[] path = (string[])data;
+            string[] path = (string[])e.Data.GetData(DataFormats.FileDrop);
             if (path != null)
             {
                 TbInPath.Text = path[0];

@@ -32,7 +32,6 @@ namespace RePKG_GUI.Src.Util
         {
             if (File.Exists(path))
             {
-                Path.GetFileName(path);
                 var newPath = path + extension;
                 File.Move(path, newPath);
                 return newPath;
